@@ -107,7 +107,7 @@ public class Enemies : MonoBehaviour
 
             if (PlayerPrefs.GetInt("ConVida") == 1)
             {
-                PlayerPrefs.SetInt("Puntaje", PlayerPrefs.GetInt("Puntaje") + 1);
+                PlayerPrefs.SetInt("Puntaje", PlayerPrefs.GetInt("Puntaje") + _score);
             }
         }
         else
