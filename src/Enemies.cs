@@ -67,11 +67,11 @@ public class Enemies : MonoBehaviour
             }
         }
 
-        // Leaving the screen goes through Destruir, so it costs one life rather than removing the
-        // enemy outright.
+        // Leaving the screen removes the enemy outright, unscored.
         if (transform.position.y < -6f)
         {
-            Destruir();
+            Destroy(this.gameObject);
+            PlayerPrefs.SetInt("hayEnemigos", PlayerPrefs.GetInt("hayEnemigos") - 1);
         }
 
         shootingTimer -= Time.deltaTime;

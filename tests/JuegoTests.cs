@@ -137,7 +137,7 @@ public class JuegoTests
     }
 
     [Fact]
-    public void EnemigosCaenGiranDisparanYSalenPorDestruir()
+    public void EnemigosCaenGiranDisparanYSalenSinPuntaje()
     {
         EnJuego();
         Transform enemigo = Enemigos[0].transform;
@@ -159,10 +159,9 @@ public class JuegoTests
         Assert.Equal(antesBalas + 2 * tiradores, Balas.Length);
 
         enemigo.position = new Vector2(0f, -7f);
-        Juego.Ejecutar("1");
-        Assert.Equal("D0F508", Color(enemigo.gameObject));
-        Juego.Ejecutar("2");
+        Juego.Ejecutar("3");
         Assert.DoesNotContain(enemigo.gameObject, Enemigos);
+        Assert.Equal(0, PlayerPrefs.GetInt("Puntaje"));
     }
 
     [Fact]
