@@ -25,31 +25,31 @@ public class Parallax : MonoBehaviour
     {
         // A piece that wraps this frame does not also move down, so it lags the others by one step
         // each cycle.
-        if (fondo1.gameObject.GetComponent<Transform>().position.y <= limiteInferior)
+        if (fondo1.GetComponent<Transform>().position.y <= limiteInferior)
         {
-            fondo1.gameObject.GetComponent<Transform>().position = new Vector2(fondo1.gameObject.GetComponent<Transform>().position.x, limiteSuperior);
+            fondo1.GetComponent<Transform>().position = new Vector2(fondo1.GetComponent<Transform>().position.x, limiteSuperior);
         }
         else
         {
-            fondo1.gameObject.GetComponent<Transform>().position = new Vector2(fondo1.gameObject.GetComponent<Transform>().position.x, fondo1.gameObject.GetComponent<Transform>().position.y - avanceY);
+            fondo1.GetComponent<Transform>().position = new Vector2(fondo1.GetComponent<Transform>().position.x, fondo1.GetComponent<Transform>().position.y - avanceY);
         }
 
-        if (fondo2.gameObject.GetComponent<Transform>().position.y <= limiteInferior)
+        if (fondo2.GetComponent<Transform>().position.y <= limiteInferior)
         {
-            fondo2.gameObject.GetComponent<Transform>().position = new Vector2(fondo2.gameObject.GetComponent<Transform>().position.x, limiteSuperior);
+            fondo2.GetComponent<Transform>().position = new Vector2(fondo2.GetComponent<Transform>().position.x, limiteSuperior);
         }
         else
         {
-            fondo2.gameObject.GetComponent<Transform>().position = new Vector2(fondo2.gameObject.GetComponent<Transform>().position.x, fondo2.gameObject.GetComponent<Transform>().position.y - avanceY);
+            fondo2.GetComponent<Transform>().position = new Vector2(fondo2.GetComponent<Transform>().position.x, fondo2.GetComponent<Transform>().position.y - avanceY);
         }
 
-        if (fondo3.gameObject.GetComponent<Transform>().position.y <= limiteInferior)
+        if (fondo3.GetComponent<Transform>().position.y <= limiteInferior)
         {
-            fondo3.gameObject.GetComponent<Transform>().position = new Vector2(fondo3.gameObject.GetComponent<Transform>().position.x, limiteSuperior);
+            fondo3.GetComponent<Transform>().position = new Vector2(fondo3.GetComponent<Transform>().position.x, limiteSuperior);
         }
         else 
         {
-            fondo3.gameObject.GetComponent<Transform>().position = new Vector2(fondo3.gameObject.GetComponent<Transform>().position.x, fondo3.gameObject.GetComponent<Transform>().position.y - avanceY);
+            fondo3.GetComponent<Transform>().position = new Vector2(fondo3.GetComponent<Transform>().position.x, fondo3.GetComponent<Transform>().position.y - avanceY);
         }
     }
 }
